@@ -1,0 +1,14 @@
+using GoogleMobileAds.Api.Mediation;
+using System;
+
+namespace GoogleMobileAds.Api
+{
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public AdFailedToLoadEventArgs()
+        {
+
+        }
+        public string Message { get; set; }
+    }
+}
