@@ -3,6 +3,8 @@ using GoogleMobileAds.Api;
 using System;
 using UnityEngine;
 
+public delegate void OnRewardGrantedEventHandler(object sender, EventArgs e);
+
 /// <summary>
 /// Lazily created singleton that owns the banner, interstitial, rewarded video and house ad, and
 /// reports rewarded outcomes through OnRewardGrantedEvent.

@@ -1,5 +1,9 @@
 using UnityEngine;
 /// <summary>
+/// The two game modes; saved in brit.dat by position, so the order stays.
+/// </summary>
+public enum GameMode { Endless, TimeChallenge }
+/// <summary>
 /// Shared scoring, combo and game over flow for the game modes. Subclasses must set PointsForBreak
 /// and PointsForCombo in StartGame before any AddPoint call.
 /// </summary>

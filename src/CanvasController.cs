@@ -6,6 +6,11 @@ using UnityEngine.SceneManagement;
 using System;
 
 /// <summary>
+/// The panels the canvas opens over the game.
+/// </summary>
+public enum Panels { None, Menu, Objects, BuyStars }
+
+/// <summary>
 /// Persistent UI controller: it tracks which panel is open and pauses the game while a panel is
 /// shown.
 /// </summary>

@@ -1,6 +1,5 @@
 using Firebase.Analytics;
 using GameConfig;
-using MNPopup;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

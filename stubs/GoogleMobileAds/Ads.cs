@@ -1,0 +1,172 @@
+// Stand-in for the Google Mobile Ads service. A load answers after a second of game time: filled, or
+// with no fill when the ADMOB_NO_FILL setting is 1 (or a test sets MobileAds.NoFill). A rewarded video
+// plays to its end, rewards and closes on the next frame, unless a test sets MobileAds.SkipVideos.
+// An interstitial closes on the next frame. Shows are printed; whether a banner shows can be read.
+using System;
+using UnityEngine;
+
+namespace GoogleMobileAds.Api
+{
+    public static class MobileAds
+    {
+        public static bool NoFill = Environment.GetEnvironmentVariable("ADMOB_NO_FILL") == "1";
+        public static bool SkipVideos;
+
+        public static void Initialize(string appId)
+        {
+            Console.WriteLine("[ads] initialized");
+        }
+
+        /// <summary>
+        /// Answers a load a second later: onFilled, or onFailed with no fill.
+        /// </summary>
+        internal static void Answer(Action onFilled, EventHandler<AdFailedToLoadEventArgs> onFailed, object sender)
+        {
+            Engine.Invoke(1f, () =>
+            {
+                if (!NoFill)
+                {
+                    onFilled();
+                }
+                else if (onFailed != null)
+                {
+                    onFailed(sender, new AdFailedToLoadEventArgs { Message = "No fill" });
+                }
+            });
+        }
+    }
+
+    public class AdRequest
+    {
+        public class Builder
+        {
+            public AdRequest Build()
+            {
+                return new AdRequest();
+            }
+        }
+    }
+
+    public class AdSize
+    {
+        public static readonly AdSize SmartBanner = new AdSize();
+    }
+
+    public enum AdPosition { Top, Bottom }
+
+    public class Reward : EventArgs
+    {
+        public string Type { get; set; }
+        public double Amount { get; set; }
+    }
+
+    public class CustomNativeTemplateAd
+    {
+    }
+
+    public class RewardBasedVideoAd
+    {
+        private bool Loaded;
+
+        public static RewardBasedVideoAd Instance { get; private set; } = new RewardBasedVideoAd();
+
+        public event EventHandler<Reward> OnAdRewarded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        public void LoadAd(AdRequest request, string adUnitId)
+        {
+            MobileAds.Answer(() => Loaded = true, (s, e) => OnAdFailedToLoad?.Invoke(s, e), this);
+        }
+
+        public bool IsLoaded()
+        {
+            return Loaded;
+        }
+
+        public void Show()
+        {
+            Loaded = false;
+            Console.WriteLine("[ads] rewarded video shown");
+            Engine.Invoke(0f, () =>
+            {
+                if (!MobileAds.SkipVideos)
+                {
+                    OnAdRewarded?.Invoke(this, new Reward { Type = "coins", Amount = 1 });
+                }
+                Console.WriteLine(MobileAds.SkipVideos ? "[ads] rewarded video skipped" : "[ads] rewarded video watched");
+                OnAdClosed?.Invoke(this, EventArgs.Empty);
+            });
+        }
+    }
+
+    public class InterstitialAd
+    {
+        private bool Loaded;
+
+        public InterstitialAd(string adUnitId)
+        {
+        }
+
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        public void LoadAd(AdRequest request)
+        {
+            MobileAds.Answer(() => Loaded = true, (s, e) => OnAdFailedToLoad?.Invoke(s, e), this);
+        }
+
+        public bool IsLoaded()
+        {
+            return Loaded;
+        }
+
+        public void Show()
+        {
+            Loaded = false;
+            Console.WriteLine("[ads] interstitial shown");
+            Engine.Invoke(0f, () => OnAdClosed?.Invoke(this, EventArgs.Empty));
+        }
+    }
+
+    public class BannerView
+    {
+        private static int Shown;
+        private bool Showing;
+
+        public BannerView(string adUnitId, AdSize size, AdPosition position)
+        {
+        }
+
+        /// <summary>
+        /// True while a loaded banner is on the screen.
+        /// </summary>
+        public static bool IsShowing { get { return Shown > 0; } }
+
+        public void LoadAd(AdRequest request)
+        {
+            MobileAds.Answer(() =>
+            {
+                if (!Showing && !Destroyed)
+                {
+                    Showing = true;
+                    Shown++;
+                    Console.WriteLine("[ads] banner shown");
+                }
+            }, null, this);
+        }
+
+        private bool Destroyed;
+
+        public void Destroy()
+        {
+            Destroyed = true;
+            if (Showing)
+            {
+                Showing = false;
+                Shown--;
+                Console.WriteLine("[ads] banner removed");
+            }
+        }
+    }
+}

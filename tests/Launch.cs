@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A launch of a scene inside Isolated.Run: persistentDataPath is a new temporary folder (or the one
+/// given, to launch again on the same save) and the console is captured. Disposing it fails the test
+/// if a script threw.
+/// </summary>
+public sealed class Launch : IDisposable
+{
+    private TextWriter Console0 = Console.Out;
+    private StringWriter Output = new StringWriter();
+
+    public Player Player { get; private set; }
+    public string Folder { get; private set; }
+
+    /// <summary>
+    /// Resets, runs prepare (to set saved data or settings before the scene loads), then loads the scene.
+    /// </summary>
+    public Launch(string scene = "game", Action<Launch> prepare = null, string folder = null)
+    {
+        Folder = folder ?? Directory.CreateTempSubdirectory().FullName;
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Folder);
+        Environment.SetEnvironmentVariable("FIREBASE_REMOTE_CONFIG", null);
+        UnityEngine.Random.InitState(7);
+        Console.SetOut(Output);
+        if (prepare != null)
+        {
+            prepare(this);
+        }
+        Player = new Player(scene);
+    }
+
+    /// <summary>
+    /// The server's remote config values for this launch.
+    /// </summary>
+    public void RemoteConfig(string json)
+    {
+        string file = Path.Combine(Folder, "remote.json");
+        File.WriteAllText(file, json);
+        Environment.SetEnvironmentVariable("FIREBASE_REMOTE_CONFIG", file);
+    }
+
+    public void Run(params string[] commands)
+    {
+        foreach (string command in commands)
+        {
+            Player.Execute(command);
+        }
+    }
+
+    /// <summary>
+    /// What was printed since the last call.
+    /// </summary>
+    public string Printed()
+    {
+        string text = Output.ToString();
+        Output.GetStringBuilder().Clear();
+        return text;
+    }
+
+    /// <summary>
+    /// Taps each whole object on the screen, frame after frame, until the count of taps is reached.
+    /// </summary>
+    public void TapObjects(int taps)
+    {
+        for (int frame = 0; taps > 0; frame++)
+        {
+            Assert.True(frame < 6000, "no object to tap");
+            ObjectController target = UnityEngine.Object.FindObjectsOfType<ObjectController>()
+                .FirstOrDefault(o => !o.Destroyed && o.transform.position.x > -10f && o.transform.position.y < 8f);
+            if (target == null)
+            {
+                Engine.Frame();
+                continue;
+            }
+            Vector3 p = target.transform.position;
+            Run(FormattableString.Invariant($"tap {p.x} {p.y}"));
+            taps--;
+        }
+    }
+
+    /// <summary>
+    /// Waits, frame by frame, until the condition holds, for at most the given seconds of game time.
+    /// </summary>
+    public void Until(Func<bool> condition, float seconds = 60f)
+    {
+        for (int frames = (int)(seconds * 60); !condition(); frames--)
+        {
+            Assert.True(frames > 0, "the awaited state never came");
+            Engine.Frame();
+        }
+    }
+
+    public static CanvasController Canvas { get { return CanvasController.Instance; } }
+
+    public static BaseGameMode Mode { get { return GameController.Instance.CurrentGameMode; } }
+
+    public void Dispose()
+    {
+        Console.SetOut(Console0);
+        Assert.Empty(Engine.Exceptions);
+    }
+}
