@@ -73,15 +73,13 @@ public sealed class Launch : IDisposable
         for (int frame = 0; taps > 0; frame++)
         {
             Assert.True(frame < 6000, "no object to tap");
-            ObjectController target = UnityEngine.Object.FindObjectsOfType<ObjectController>()
-                .FirstOrDefault(o => !o.Destroyed && o.transform.position.x > -10f && o.transform.position.y < 8f);
+            ObjectController target = OnScreen<ObjectController>();
             if (target == null)
             {
                 Engine.Frame();
                 continue;
             }
-            Vector3 p = target.transform.position;
-            Run(FormattableString.Invariant($"tap {p.x} {p.y}"));
+            Tap(target);
             taps--;
         }
     }
@@ -99,6 +97,56 @@ public sealed class Launch : IDisposable
     }
 
     public static CanvasController Canvas { get { return CanvasController.Instance; } }
+
+    public static bool IsOpen(GameObject panel)
+    {
+        return panel.GetComponent<Animator>().GetBool("Open");
+    }
+
+    public static bool ResultsShown { get { return Canvas.ResultPanel.GetComponent<Animator>().GetBool("Appear"); } }
+
+    public static string Sprite(Component image)
+    {
+        return ((UnityEngine.UI.Image)image).sprite.name;
+    }
+
+    /// <summary>
+    /// A bomb falling on the screen, once one comes; meanwhile the objects are tapped, so that no
+    /// life is lost.
+    /// </summary>
+    public BombController Bomb()
+    {
+        for (int frame = 0; frame < 6000; frame++)
+        {
+            BombController bomb = OnScreen<BombController>();
+            if (bomb != null)
+            {
+                return bomb;
+            }
+            ObjectController item = OnScreen<ObjectController>();
+            if (item != null)
+            {
+                Tap(item);
+            }
+            else
+            {
+                Engine.Frame();
+            }
+        }
+        throw new Xunit.Sdk.XunitException("no bomb came");
+    }
+
+    private static T OnScreen<T>() where T : MovingObject
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>()
+            .FirstOrDefault(o => !o.Destroyed && o.transform.position.x > -10f && o.transform.position.y < 8f);
+    }
+
+    public void Tap(Component target)
+    {
+        Vector3 p = target.transform.position;
+        Run(FormattableString.Invariant($"tap {p.x} {p.y}"));
+    }
 
     public static BaseGameMode Mode { get { return GameController.Instance.CurrentGameMode; } }
 
