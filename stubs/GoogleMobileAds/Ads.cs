@@ -64,17 +64,17 @@ namespace GoogleMobileAds.Api
     {
     }
 
-    public class RewardBasedVideoAd
+    /// <summary>
+    /// What the rewarded video and the interstitial share: loading, and the load and close events.
+    /// </summary>
+    public abstract class FullScreenAd
     {
-        private bool Loaded;
+        protected bool Loaded;
 
-        public static RewardBasedVideoAd Instance { get; private set; } = new RewardBasedVideoAd();
-
-        public event EventHandler<Reward> OnAdRewarded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdClosed;
 
-        public void LoadAd(AdRequest request, string adUnitId)
+        protected void Load()
         {
             MobileAds.Answer(() => Loaded = true, (s, e) => OnAdFailedToLoad?.Invoke(s, e), this);
         }
@@ -82,6 +82,23 @@ namespace GoogleMobileAds.Api
         public bool IsLoaded()
         {
             return Loaded;
+        }
+
+        protected void Close()
+        {
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
+        }
+    }
+
+    public class RewardBasedVideoAd : FullScreenAd
+    {
+        public static RewardBasedVideoAd Instance { get; private set; } = new RewardBasedVideoAd();
+
+        public event EventHandler<Reward> OnAdRewarded;
+
+        public void LoadAd(AdRequest request, string adUnitId)
+        {
+            Load();
         }
 
         public void Show()
@@ -95,37 +112,27 @@ namespace GoogleMobileAds.Api
                     OnAdRewarded?.Invoke(this, new Reward { Type = "coins", Amount = 1 });
                 }
                 Console.WriteLine(MobileAds.SkipVideos ? "[ads] rewarded video skipped" : "[ads] rewarded video watched");
-                OnAdClosed?.Invoke(this, EventArgs.Empty);
+                Close();
             });
         }
     }
 
-    public class InterstitialAd
+    public class InterstitialAd : FullScreenAd
     {
-        private bool Loaded;
-
         public InterstitialAd(string adUnitId)
         {
         }
 
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdClosed;
-
         public void LoadAd(AdRequest request)
         {
-            MobileAds.Answer(() => Loaded = true, (s, e) => OnAdFailedToLoad?.Invoke(s, e), this);
-        }
-
-        public bool IsLoaded()
-        {
-            return Loaded;
+            Load();
         }
 
         public void Show()
         {
             Loaded = false;
             Console.WriteLine("[ads] interstitial shown");
-            Engine.Invoke(0f, () => OnAdClosed?.Invoke(this, EventArgs.Empty));
+            Engine.Invoke(0f, Close);
         }
     }
 
@@ -133,6 +140,7 @@ namespace GoogleMobileAds.Api
     {
         private static int Shown;
         private bool Showing;
+        private bool Destroyed;
 
         public BannerView(string adUnitId, AdSize size, AdPosition position)
         {
@@ -155,8 +163,6 @@ namespace GoogleMobileAds.Api
                 }
             }, null, this);
         }
-
-        private bool Destroyed;
 
         public void Destroy()
         {

@@ -66,7 +66,6 @@ namespace UnityEngine
 
     public class AudioSource : Component
     {
-        public AudioClip clip;
         public float pitch = 1f;
 
         public bool isPlaying { get; private set; }
