@@ -8,9 +8,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// A launch of a scene inside Isolated.Run: persistentDataPath is a new temporary folder (or the one
-/// given, to launch again on the same save) and the console is captured. Disposing it fails the test
-/// if a script threw.
+/// A launch of a scene inside Isolated.Run: persistentDataPath is a new temporary folder and the
+/// console is captured. Disposing it deletes the folder and fails the test if a script threw.
 /// </summary>
 public sealed class Launch : IDisposable
 {
@@ -23,9 +22,9 @@ public sealed class Launch : IDisposable
     /// <summary>
     /// Resets, runs prepare (to set saved data or settings before the scene loads), then loads the scene.
     /// </summary>
-    public Launch(string scene = "game", Action<Launch> prepare = null, string folder = null)
+    public Launch(string scene = "game", Action<Launch> prepare = null)
     {
-        Folder = folder ?? Directory.CreateTempSubdirectory().FullName;
+        Folder = Directory.CreateTempSubdirectory().FullName;
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Folder);
         Environment.SetEnvironmentVariable("FIREBASE_REMOTE_CONFIG", null);
         UnityEngine.Random.InitState(7);
@@ -153,6 +152,7 @@ public sealed class Launch : IDisposable
     public void Dispose()
     {
         Console.SetOut(Console0);
+        Directory.Delete(Folder, true);
         Assert.Empty(Engine.Exceptions);
     }
 }
