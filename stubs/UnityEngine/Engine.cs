@@ -129,7 +129,7 @@ namespace UnityEngine
 
         internal static IEnumerable<MonoBehaviour> Scripts()
         {
-            return ActiveObjects().SelectMany(go => go.Components).OfType<MonoBehaviour>();
+            return Object.FindObjectsOfType<MonoBehaviour>();
         }
 
         /// <summary>
@@ -219,11 +219,11 @@ namespace UnityEngine
 
         private static void Triggers()
         {
-            var colliders = ActiveObjects().Select(go => go.GetComponent<Collider2D>()).Where(c => c != null).ToList();
+            Collider2D[] colliders = Object.FindObjectsOfType<Collider2D>();
             var touching = new HashSet<Tuple<Collider2D, Collider2D>>();
-            for (int i = 0; i < colliders.Count; i++)
+            for (int i = 0; i < colliders.Length; i++)
             {
-                for (int j = i + 1; j < colliders.Count; j++)
+                for (int j = i + 1; j < colliders.Length; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
                     if ((a.isTrigger || b.isTrigger) && a.Overlaps(b))

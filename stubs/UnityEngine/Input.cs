@@ -99,8 +99,7 @@ namespace UnityEngine
         /// </summary>
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
         {
-            Collider2D hit = Engine.ActiveObjects().Select(go => go.GetComponent<Collider2D>())
-                .Where(c => c != null && c.Contains(origin))
+            Collider2D hit = Object.FindObjectsOfType<Collider2D>().Where(c => c.Contains(origin))
                 .Reverse().OrderBy(c => c.transform.position.z).FirstOrDefault();
             return new RaycastHit2D { collider = hit };
         }
