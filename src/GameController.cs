@@ -242,6 +242,10 @@ public class GameController : MonoBehaviour {
                 break;
         }
 
+        // The video has answered its request, so a later video cannot reward it.
+        RequestContinueFromVideo = false;
+        RequestMachineFromVideo = false;
+
     }
     #endregion
 

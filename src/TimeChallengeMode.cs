@@ -45,8 +45,10 @@ public class TimeChallengeMode : BaseGameMode
         CurrentLevel = TotalScore / Parameters.PointsForLevel;
         GameData.Instance.CurrentMode = GameMode.TimeChallenge;
         GameController.Instance.SetWatchActive(true);
-        // Requires a WatchController in the loaded scene; its finish event ends the run.
+        // Requires a WatchController in the loaded scene; its finish event ends the run. Init runs
+        // twice when an item is picked, so the mode listens once.
         _watchController = UnityEngine.Object.FindObjectOfType<WatchController>();
+        _watchController.WatchFinishEvent -= _watchController_watchFinishEventHandler;
         _watchController.WatchFinishEvent += _watchController_watchFinishEventHandler;
     }
     /// <summary>
@@ -140,8 +142,10 @@ public class TimeChallengeMode : BaseGameMode
     public override void ClearGame()
     {
         base.ClearGame();
-        // base.GameOver calls this, so the watch is reset here and again in ResetGame.
+        // base.GameOver calls this, so the watch is reset here and again in ResetGame. A cleared
+        // run stops listening to the watch; Init listens again.
         _watchController.ResetWatch();
+        _watchController.WatchFinishEvent -= _watchController_watchFinishEventHandler;
     }
     /// <summary>
     /// Subtract point when a bomb was touched

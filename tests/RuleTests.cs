@@ -207,6 +207,55 @@ public class RuleTests
     }
 
     [Fact]
+    public void Video_AWatchedVideoRewardsOnlyTheRequestItWasShownFor()
+    {
+        Isolated.Run(() =>
+        {
+            using (var game = new Launch())
+            {
+                game.Run("click SetMachine 2", "wait 16", "click OnClickFreeStars", "wait 5");
+                Assert.Contains("NOT LOAD Currency", game.Printed());
+                Assert.Equal(120, GameData.Instance.Starts);
+                Assert.False(GameData.Instance.GetMachine(2).Unlock);
+
+                MobileAds.SkipVideos = true;
+                game.Run("wait 11", "click OnClickPlay");
+                game.TapObjects(11);
+                game.Until(() => Launch.IsOpen(Launch.Canvas.ContinuePanel));
+                game.Run("click OnClickPlayVideoForContinue", "wait 2", "click OnClickCancelContinue", "wait 16");
+                Assert.Contains("[ads] rewarded video skipped", game.Printed());
+                MobileAds.SkipVideos = false;
+                int stars = GameData.Instance.Starts;
+                game.Run("click OnClickFreeStars", "wait 5");
+                Assert.Equal(stars + 20, GameData.Instance.Starts);
+                Assert.False(Launch.Canvas.CountdownContinue.activeSelf);
+            }
+        });
+    }
+
+    [Fact]
+    public void TimeChallenge_ARunThatWasLeftIsNotScoredAndTheNextEndsOnce()
+    {
+        Isolated.Run(() =>
+        {
+            using (var game = new Launch())
+            {
+                game.Run("click OnClickMenu", "click OnClickTimeChallengeMode", "click SetObject 0");
+                game.TapObjects(5);
+                game.Run("click OnClickMenu", "click OnClickTimeChallengeMode");
+                game.TapObjects(2);
+                game.Printed();
+
+                game.Until(() => Launch.Mode.IsGameOver, 20f);
+                game.Run("wait 1");
+                Assert.Single(game.Printed().Split('\n'), line => line.Contains("[sound] AlarmSound"));
+                Assert.Equal("2", Launch.Canvas.BestScoreText.text);
+                Assert.Equal(2, new GameData().BestScoreTimeChallengeMode);
+            }
+        });
+    }
+
+    [Fact]
     public void Ads_AFailedLoadIsRetriedOnlyWhenItsAnswerComes()
     {
         Isolated.Run(() =>
