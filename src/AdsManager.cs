@@ -133,7 +133,11 @@ public class AdsManager
     public void LoadInterstitial()
     {
         // A new interstitial is created for each load, so each show is followed by a fresh object
-        // and request.
+        // and request; the one before is released first.
+        if (this.MyInterstitialVideo != null)
+        {
+            this.MyInterstitialVideo.Destroy();
+        }
         this.MyInterstitialVideo = new InterstitialAd(Constants.adUnitIdInterstitial);
 
         // Load the interstitial with the request.

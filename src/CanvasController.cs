@@ -275,6 +275,7 @@ public class CanvasController : MonoBehaviour {
         PresentButton.GetComponent<Button>().interactable = enable;
         if (enable)
         {
+            PresentButton.GetComponent<Animator>().SetBool("Disable", false);
             PresentButton.GetComponent<Animator>().SetTrigger("Anim");
         }
         else {

@@ -25,9 +25,12 @@ public class CustomAdController : MonoBehaviour {
             using (WWW www = new WWW(ImageUrl))
             {
                 // Waits for the download, so the sprite is replaced only after the request
-                // completes.
+                // completes, and only by an image that arrived.
                 yield return www;
-                ImageAd.GetComponent<SpriteRenderer>().sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f), 100.0f);
+                if (string.IsNullOrEmpty(www.error))
+                {
+                    ImageAd.GetComponent<SpriteRenderer>().sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f), 100.0f);
+                }
                 Debug.Log("GameLog - Finish Load Custom Ad ");
 
                 // Repeats a show request made during the download so the new image is displayed.

@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using UnityEngine;
 /// <summary>
 /// Class to execute methods on main thread
@@ -7,9 +7,9 @@ using UnityEngine;
 public class DoOnMainThread : MonoBehaviour
 {
     /// <summary>
-    /// Queue of methods to run on main thread
+    /// Queue of methods to run on main thread; safe to fill from any thread
     /// </summary>
-    public static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+    public static readonly ConcurrentQueue<Action> ExecuteOnMainThread = new ConcurrentQueue<Action>();
 
     /// <summary>
     /// Unity Method
@@ -17,9 +17,10 @@ public class DoOnMainThread : MonoBehaviour
     public virtual void Update()
     {
         // Drains every queued action in order each frame, including ones queued while draining.
-        while (ExecuteOnMainThread.Count > 0)
+        Action action;
+        while (ExecuteOnMainThread.TryDequeue(out action))
         {
-            ExecuteOnMainThread.Dequeue().Invoke();
+            action.Invoke();
         }
     }
 }

@@ -59,8 +59,8 @@ public class GameController : MonoBehaviour {
     }
 
     /// <summary>
-    /// The first instance becomes Instance. A second one destroys its own object, but the rest of
-    /// Awake still runs on it this frame.
+    /// The first instance becomes Instance. A second one destroys its own object and stops there,
+    /// so it starts no mode and listens to no service.
     /// </summary>
     void Awake() {
         if (Instance == null)
@@ -70,6 +70,7 @@ public class GameController : MonoBehaviour {
         else if (Instance != this)
         {
             Destroy(gameObject);
+            return;
         }
       
         DontDestroyOnLoad(gameObject);

@@ -246,13 +246,15 @@ public class GameData
                 // The binder limits deserialization to the save types; any other type aborts the
                 // load with a SerializationException.
                 bf.Binder = new PersistentDataBinder();
-                FileStream file = File.Open(Application.persistentDataPath + "/brit.dat", FileMode.Open);
-                PersistentData data = (PersistentData)bf.Deserialize(file);
-                // Upgraded data is returned but reaches disk only on the next SaveData.
-                if (data.DataVersionNumber != DataVersion)
-                    UpdateDataVersion(ref data);
-                file.Close();
-                return data;
+                using (FileStream file = File.Open(Application.persistentDataPath + "/brit.dat", FileMode.Open))
+                {
+                    PersistentData data = (PersistentData)bf.Deserialize(file);
+                    // Upgraded data is returned but reaches disk only on the next SaveData.
+                    if (data.DataVersionNumber != DataVersion)
+                        UpdateDataVersion(ref data);
+                    file.Close();
+                    return data;
+                }
             }
             else
             {
@@ -264,9 +266,11 @@ public class GameData
         {
             BinaryFormatter bf = new BinaryFormatter();
             // File.Create truncates an existing save before writing.
-            FileStream file = File.Create(Application.persistentDataPath + "/brit.dat");
-            bf.Serialize(file, value);
-            file.Close();
+            using (FileStream file = File.Create(Application.persistentDataPath + "/brit.dat"))
+            {
+                bf.Serialize(file, value);
+                file.Close();
+            }
         }
     }
     /// <summary>

@@ -25,6 +25,12 @@ public class TestController : MonoBehaviour
     {
         GameConfig.Game.Update();
     }
+    // The game's events are static: leave them, or a destroyed test scene keeps receiving them
+    void OnDestroy()
+    {
+        GameConfig.Game.OnReciveNotificationRewarded -= OnReciveNotificationRewarded_event;
+        GameConfig.Game.OnReciveNotificationRateUs -= OnReciveNotificationRateUs_event;
+    }
     private List<InAppPurchases> ProductsList;
     public void OnReciveNotificationRewarded_event(object sender, EventArgs arg)
     {

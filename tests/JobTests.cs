@@ -471,6 +471,20 @@ public class JobTests
                 Assert.False(ad.ButtonClose.activeSelf);
             }
         });
+        Isolated.Run(() =>
+        {
+            using (var game = new Launch(prepare: l =>
+            {
+                l.RemoteConfig("{\"custom_ads_active\": true, \"custom_ads_imageurl\": \"" + new Uri(Path.Combine(l.Folder, "none.png")) + "\"}");
+                GameData.Instance.TotalScoreEndless = 11;
+            }))
+            {
+                game.Until(() => game.Printed().Contains("Finish Load Custom Ad"));
+                CustomAdController ad = UnityEngine.Object.FindObjectOfType<CustomAdController>();
+                Assert.True(ad.ImageAd.activeSelf);
+                Assert.Null(ad.ImageAd.GetComponent<SpriteRenderer>().sprite);
+            }
+        });
     }
 
     [Fact]

@@ -134,6 +134,14 @@ namespace GoogleMobileAds.Api
             Console.WriteLine("[ads] interstitial shown");
             Engine.Invoke(0f, Close);
         }
+
+        /// <summary>
+        /// Releases the ad: it can no longer be shown.
+        /// </summary>
+        public void Destroy()
+        {
+            Loaded = false;
+        }
     }
 
     public class BannerView

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's player loop: each frame it wakes and starts new scripts, fires
 // trigger entries, feeds the touch of that frame, calls Update, resumes coroutines and removes the
-// objects destroyed during the frame. The player drives it frame by frame.
+// objects destroyed during the frame, with OnDestroy. The player drives it frame by frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -170,9 +170,21 @@ namespace UnityEngine
             Doomed.Add(obj);
         }
 
+        /// <summary>
+        /// Takes a destroyed object out of the scene; each of its scripts that woke gets OnDestroy.
+        /// </summary>
         private static void Remove(Object obj)
         {
+            if (obj.IsDestroyed)
+            {
+                return;
+            }
             var go = obj as GameObject;
+            IEnumerable<Component> parts = go == null ? new[] { (Component)obj } : go.transform.Hierarchy().SelectMany(t => t.gameObject.Components);
+            foreach (MonoBehaviour script in parts.OfType<MonoBehaviour>().Where(s => s.Awoken).ToList())
+            {
+                Send(script, "OnDestroy");
+            }
             if (go == null)
             {
                 var component = (Component)obj;

@@ -107,7 +107,7 @@ namespace UnityEngine
         {
             this.url = url;
             Download = url.StartsWith("file:")
-                ? Task.FromResult(File.ReadAllBytes(new Uri(url).LocalPath))
+                ? Task.Run(() => File.ReadAllBytes(new Uri(url).LocalPath))
                 : new HttpClient().GetByteArrayAsync(url);
         }
 
@@ -116,6 +116,11 @@ namespace UnityEngine
         public bool isDone { get { return Download.IsCompleted; } }
 
         public override bool keepWaiting { get { return !isDone; } }
+
+        /// <summary>
+        /// Why the download failed; null when it succeeded.
+        /// </summary>
+        public string error { get { return Download.IsFaulted ? Download.Exception.GetBaseException().Message : null; } }
 
         /// <summary>
         /// The image's size is read from its PNG header; anything else gives the engine's 8 x 8
