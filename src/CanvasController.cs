@@ -259,7 +259,7 @@ public class CanvasController : MonoBehaviour {
 
     public void UpdateStars()
     {
-        var numberConvert = "X" + GameData.Instance.Starts.ToString();
+        var numberConvert = "X" + GameData.Instance.Stars.ToString();
         StarText.text = numberConvert;
         StarsMenuText.text = numberConvert;
         StarsMenuCustomizeText.text = numberConvert;

@@ -296,11 +296,11 @@ public class GameController : MonoBehaviour {
     }
 
     #region METHODS
-    public void AddStar(int starts) {
+    public void AddStar(int stars) {
         SoundDelegate.PlayStarSound();
 
-        // There is no cap here, so a large star amount can overflow Starts.
-        GameData.Instance.Starts += starts;
+        // There is no cap here, so a large star amount can overflow Stars.
+        GameData.Instance.Stars += stars;
 
         Canvas.UpdateStars();
 
@@ -521,8 +521,8 @@ public class GameController : MonoBehaviour {
         } else if (newObject.Target != null) {
             // A target with Stars equal to 0 cannot be bought here, and nothing happens when it is
             // picked.
-            if (newObject.Target.Stars != 0 && GameData.Instance.Starts >= newObject.Target.Stars) {
-                GameData.Instance.Starts -= newObject.Target.Stars;
+            if (newObject.Target.Stars != 0 && GameData.Instance.Stars >= newObject.Target.Stars) {
+                GameData.Instance.Stars -= newObject.Target.Stars;
                 Canvas.UpdateStars();
 
                 newObject.IsNew = false;
@@ -558,8 +558,8 @@ public class GameController : MonoBehaviour {
             ResetGame();
             PlayGame();
         } else if (newMachine.Target != null) {
-            if (newMachine.Target.Stars != 0 && GameData.Instance.Starts >= newMachine.Target.Stars) {
-                GameData.Instance.Starts -= newMachine.Target.Stars;
+            if (newMachine.Target.Stars != 0 && GameData.Instance.Stars >= newMachine.Target.Stars) {
+                GameData.Instance.Stars -= newMachine.Target.Stars;
                 Canvas.UpdateStars();
 
                 newMachine.IsNew = false;

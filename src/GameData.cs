@@ -60,9 +60,9 @@ public class GameData
 
 
     /// <summary>
-    /// App Starts Times
+    /// Stars the user holds, saved as Starts
     /// </summary>
-    public int Starts { get { return Data.Starts; } set { Data.Starts = value; } }
+    public int Stars { get { return Data.Starts; } set { Data.Starts = value; } }
 
     /// <summary>
     /// Current Mode

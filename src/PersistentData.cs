@@ -19,7 +19,7 @@ public class PersistentData
     /// </summary>
     public int DataVersionNumber { get; set; }
     /// <summary>
-    /// App starts
+    /// Stars the user holds
     /// </summary>
     public int Starts { get; set; }
     /// <summary>

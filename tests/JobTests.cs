@@ -67,7 +67,7 @@ public class JobTests
                 game.Run("click OnClickPlay");
                 game.TapObjects(10);
                 Assert.Equal("0010", canvas.ScoreText.text);
-                Assert.Equal(101, GameData.Instance.Starts);
+                Assert.Equal(101, GameData.Instance.Stars);
                 Assert.Equal(1, canvas.ComboAnimator.GetTrigger("Anim"));
                 Assert.Equal(0.1f, canvas.Speed.fillAmount, 3);
 
@@ -87,7 +87,7 @@ public class JobTests
                 var saved = new GameData();
                 Assert.Equal(score, saved.BestScoreEndlessMode);
                 Assert.Equal(score, saved.TotalScoreEndless);
-                Assert.Equal(GameData.Instance.Starts, saved.Starts);
+                Assert.Equal(GameData.Instance.Stars, saved.Stars);
             }
         });
     }
@@ -230,9 +230,9 @@ public class JobTests
 
                 game.Run("click OnClickMenu", "click OnClickObjects", "click SetObject 1");
                 Assert.True(Launch.IsOpen(canvas.BuyStarsPanel));
-                Assert.Equal(100, GameData.Instance.Starts);
+                Assert.Equal(100, GameData.Instance.Stars);
                 game.Run("notify rewarded 60", "wait 0.1", "click SetObject 1");
-                Assert.Equal(10, GameData.Instance.Starts);
+                Assert.Equal(10, GameData.Instance.Stars);
                 Assert.Equal(1, GameData.Instance.CurrentObject.Number);
                 Assert.True(GameData.Instance.GetObject(1).Unlock);
                 Assert.Equal("Images/CustomItemList/item_selected", ObjectTile(1).Panel.sprite.name);
@@ -285,7 +285,7 @@ public class JobTests
                 Assert.Equal("Images/CustomItemList/item_available", ObjectTile(3).Panel.sprite.name);
                 Assert.True(ObjectTile(3).NewElement.activeSelf);
                 Assert.Equal(2, GameData.Instance.CurrentLevelEndlessMode);
-                Assert.Equal(150, GameData.Instance.Starts);
+                Assert.Equal(150, GameData.Instance.Stars);
             }
         });
     }
@@ -301,9 +301,9 @@ public class JobTests
                 game.Run("click OnClickMenu", "click OnClickObjects");
                 Assert.True(present.interactable);
                 game.Run("click OnClickPresent", "wait 1.4");
-                Assert.Equal(100, GameData.Instance.Starts);
+                Assert.Equal(100, GameData.Instance.Stars);
                 game.Run("wait 0.2");
-                Assert.Equal(150, GameData.Instance.Starts);
+                Assert.Equal(150, GameData.Instance.Stars);
                 Assert.False(present.interactable);
 
                 game.Run("click OnClickBack", "click OnClickObjects");
@@ -323,8 +323,8 @@ public class JobTests
             using (var game = new Launch())
             {
                 game.Run("wait 1.1", "click OnClickFreeStars", "wait 2");
-                Assert.Equal(120, GameData.Instance.Starts);
-                Assert.Equal(120, new GameData().Starts);
+                Assert.Equal(120, GameData.Instance.Stars);
+                Assert.Equal(120, new GameData().Stars);
                 Assert.False(Launch.Canvas.FreeStarsButton.interactable);
             }
         });
@@ -333,7 +333,7 @@ public class JobTests
             using (var game = new Launch(prepare: l => MobileAds.NoFill = true))
             {
                 game.Run("wait 1.1", "click OnClickFreeStars", "wait 2");
-                Assert.Equal(100, GameData.Instance.Starts);
+                Assert.Equal(100, GameData.Instance.Stars);
                 Assert.Contains("Sorry!: We have no available videos", MNPopup.Current.ToString());
             }
         });
@@ -348,12 +348,12 @@ public class JobTests
             {
                 game.Run("wait 1.1", "click OnClickBuyOption1", "wait 0.1");
                 Assert.Contains("[store] not paid: com.melvotix.kys.breakthings.300stars", game.Printed());
-                Assert.Equal(100, GameData.Instance.Starts);
+                Assert.Equal(100, GameData.Instance.Stars);
 
                 game.Run("click OnClickBuyOption1");
                 Assert.True(UnityPurchasing.ApprovePendingPurchase());
-                Assert.Equal(400, GameData.Instance.Starts);
-                Assert.Equal(400, new GameData().Starts);
+                Assert.Equal(400, GameData.Instance.Stars);
+                Assert.Equal(400, new GameData().Stars);
 
                 game.Run("click OnClickBuyOption4");
                 UnityPurchasing.ApprovePendingPurchase();
@@ -415,9 +415,9 @@ public class JobTests
             using (var game = new Launch())
             {
                 game.Run("notify rewarded 30");
-                Assert.Equal(100, GameData.Instance.Starts);
+                Assert.Equal(100, GameData.Instance.Stars);
                 game.Run("wait 0.02");
-                Assert.Equal(130, GameData.Instance.Starts);
+                Assert.Equal(130, GameData.Instance.Stars);
                 Assert.Equal("X130", Launch.Canvas.StarText.text);
 
                 game.Run("notify rateus", "wait 0.02", "answer Rate Us");
@@ -496,7 +496,7 @@ public class JobTests
             {
                 GameData.Instance.SaveData();
                 var saved = new GameData();
-                Assert.Equal(100, saved.Starts);
+                Assert.Equal(100, saved.Stars);
                 Assert.Equal(21, saved.CurrentObject.Number);
                 Assert.Equal(0, saved.CurrentMachine.Number);
 
@@ -505,7 +505,7 @@ public class JobTests
                 Save(old);
                 var upgraded = new GameData();
                 Assert.Equal(500, upgraded.MachineList[10].Target.Stars);
-                Assert.Equal(7, upgraded.Starts);
+                Assert.Equal(7, upgraded.Stars);
 
                 Save(new System.Collections.Generic.List<string> { "x" });
                 Assert.Throws<System.Runtime.Serialization.SerializationException>(() => new GameData());

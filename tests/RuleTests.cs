@@ -56,7 +56,7 @@ public class RuleTests
             {
                 GameData data = GameData.Instance;
                 data.GetObject(1).Unlock = true;
-                data.Starts = 1000;
+                data.Stars = 1000;
                 GameController.Instance.CheckTargets();
                 Assert.True(data.GetObject(1).Unlock);
                 Assert.False(data.GetObject(1).IsNew);
@@ -86,11 +86,11 @@ public class RuleTests
                 Break(9);
                 GameController.Instance.TouchBomb();
                 Break(9);
-                Assert.Equal(100, GameData.Instance.Starts);
+                Assert.Equal(100, GameData.Instance.Stars);
                 Break(1);
-                Assert.Equal(101, GameData.Instance.Starts);
+                Assert.Equal(101, GameData.Instance.Stars);
                 Break(10);
-                Assert.Equal(103, GameData.Instance.Starts);
+                Assert.Equal(103, GameData.Instance.Stars);
                 Assert.Equal("x20 HITS", Launch.Canvas.ComboText.text);
             }
         });
@@ -152,10 +152,10 @@ public class RuleTests
         {
             using (var game = new Launch())
             {
-                GameData.Instance.Starts = 1000;
+                GameData.Instance.Stars = 1000;
                 game.Run("click OnClickMenu", "click OnClickObjects", "click SetObject 3");
                 Assert.Equal(21, GameData.Instance.CurrentObject.Number);
-                Assert.Equal(1000, GameData.Instance.Starts);
+                Assert.Equal(1000, GameData.Instance.Stars);
                 Assert.True(Launch.IsOpen(Launch.Canvas.CustomizePanel));
                 Assert.False(Launch.IsOpen(Launch.Canvas.BuyStarsPanel));
             }
@@ -171,7 +171,7 @@ public class RuleTests
             {
                 game.Run("wait 1.1", "click OnClickFreeStars", "wait 1.1", "click SetMachine 2", "wait 2");
                 Assert.Contains("[ads] rewarded video skipped", game.Printed());
-                Assert.Equal(100, GameData.Instance.Starts);
+                Assert.Equal(100, GameData.Instance.Stars);
                 Assert.False(GameData.Instance.GetMachine(2).Unlock);
 
                 game.Run("click OnClickPlay");
@@ -215,7 +215,7 @@ public class RuleTests
             {
                 game.Run("click SetMachine 2", "wait 16", "click OnClickFreeStars", "wait 5");
                 Assert.Contains("NOT LOAD Currency", game.Printed());
-                Assert.Equal(120, GameData.Instance.Starts);
+                Assert.Equal(120, GameData.Instance.Stars);
                 Assert.False(GameData.Instance.GetMachine(2).Unlock);
 
                 MobileAds.SkipVideos = true;
@@ -225,9 +225,9 @@ public class RuleTests
                 game.Run("click OnClickPlayVideoForContinue", "wait 2", "click OnClickCancelContinue", "wait 16");
                 Assert.Contains("[ads] rewarded video skipped", game.Printed());
                 MobileAds.SkipVideos = false;
-                int stars = GameData.Instance.Starts;
+                int stars = GameData.Instance.Stars;
                 game.Run("click OnClickFreeStars", "wait 5");
-                Assert.Equal(stars + 20, GameData.Instance.Starts);
+                Assert.Equal(stars + 20, GameData.Instance.Stars);
                 Assert.False(Launch.Canvas.CountdownContinue.activeSelf);
             }
         });
