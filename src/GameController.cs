@@ -444,7 +444,7 @@ public class GameController : MonoBehaviour {
 
     public void StarsForNewLevel() {
         Canvas.StarsForNewLevel();
-        AddStar(50);
+        AddStar(Parameters.StarsForLevel);
     }
 
     public void Loading(bool load) {
