@@ -224,8 +224,7 @@ public class CanvasController : MonoBehaviour {
                 break;
         }
         levelPoints = levelPoints < 0 ? 0 : levelPoints;
-        float levelAmount = (float)levelPoints / (float)Parameters.PointsForLevel;
-        LevelBar.fillAmount = levelAmount;
+        LevelBar.fillAmount = (float)levelPoints / Parameters.PointsForLevel;
         LevelText.text = "Level " + level.ToString();
         LevelBarIcon.sprite = iconSprite;
     }
@@ -253,8 +252,7 @@ public class CanvasController : MonoBehaviour {
     public void UpdatePoints(int points)
     {
         // Pads the score to four digits, so 42 shows as 0042; a negative value shows dashes.
-        string numberConvert = points >= 0 ? string.Format("{0:D4}", points) : "----";
-        ScoreText.text = numberConvert;
+        ScoreText.text = points >= 0 ? string.Format("{0:D4}", points) : "----";
     }
 
     public void UpdateStars()
@@ -429,8 +427,7 @@ public class CanvasController : MonoBehaviour {
         }
         else {
             // Maps a speed from 0 to 10 onto a fill from 0 to 1; for example, 4 gives 0.4.
-            var value = speed != 0f ? speed / 10f : 0f;
-            Speed.fillAmount = value;
+            Speed.fillAmount = speed != 0f ? speed / 10f : 0f;
         }
     }
 

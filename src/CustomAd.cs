@@ -16,8 +16,7 @@ public class CustomAd
         {
             Debug.Log("GameLog - CustomAdsActive TRUE");
 
-            var prefab = Resources.Load("Prefab/CustomAds") as GameObject;
-            CustomAdPrefab = GameObject.Instantiate(prefab);
+            CustomAdPrefab = GameObject.Instantiate(Resources.Load("Prefab/CustomAds") as GameObject);
 
             Debug.Log("GameLog - CustomAdsActive Result "+ (CustomAdPrefab != null ? "OK" : "NULL"));
         }

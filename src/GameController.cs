@@ -174,8 +174,7 @@ public class GameController : MonoBehaviour {
     /// </summary>
     void MultiTouchController() {
         if (Input.touchCount > 0) {
-            Touch[] touches = Input.touches;
-            foreach (Touch touch in touches) {
+            foreach (Touch touch in Input.touches) {
                 if (touch.phase == TouchPhase.Began) {
 
                     Vector2 TouchCoords = Camera.main.ScreenToWorldPoint(touch.position);
@@ -253,8 +252,7 @@ public class GameController : MonoBehaviour {
     #region PURCHASES
     private void OnLoadingPurchase(object sender, EventArgs e) {
         // The purchaser passes the loading state as a boxed bool sender.
-        bool loading = (bool)sender;
-        Loading(loading);
+        Loading((bool)sender);
     }
 
     private void OnRestorePurchase(object sender, EventArgs e) {

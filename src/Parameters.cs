@@ -63,8 +63,7 @@ public static class Parameters
         {
             // int.Parse throws on an empty or non-numeric remote value, so this key needs a
             // numeric default or a fetched value before it is read.
-            string Value = FirebaseRemoteConfig.GetValue(GameoversBeforeAdsKey).StringValue;
-            return int.Parse(Value);
+            return int.Parse(FirebaseRemoteConfig.GetValue(GameoversBeforeAdsKey).StringValue);
         }
     }
     public static int MinScoreToAddGameOverAds
@@ -73,8 +72,7 @@ public static class Parameters
         {
             // Same parsing rule as above: a missing or non-numeric value for this key throws
             // instead of returning zero.
-            string Value = FirebaseRemoteConfig.GetValue(MinScoreToaddGameoverAdsKey).StringValue;
-            return int.Parse(Value);
+            return int.Parse(FirebaseRemoteConfig.GetValue(MinScoreToaddGameoverAdsKey).StringValue);
         }
     }
 
@@ -84,8 +82,7 @@ public static class Parameters
         {
             // Throws if the remote value is not an integer string, so callers read this only once
             // config holds a number for the key.
-            string Value = FirebaseRemoteConfig.GetValue(LevelForRateUsKey).StringValue;
-            return int.Parse(Value);
+            return int.Parse(FirebaseRemoteConfig.GetValue(LevelForRateUsKey).StringValue);
         }
     }
 

@@ -34,8 +34,7 @@ public class TestController : MonoBehaviour
     private List<InAppPurchases> ProductsList;
     public void OnReciveNotificationRewarded_event(object sender, EventArgs arg)
     {
-        int type = (int)sender;
-        Debug.Log("WIN " + type);
+        Debug.Log("WIN " + (int)sender);
     }
     public void OnReciveNotificationRateUs_event(object sender, EventArgs arg)
     {

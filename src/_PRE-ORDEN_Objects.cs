@@ -57,8 +57,7 @@ public class ObjectContainer
         toReturn.Prefab.GetComponent<MovingObject>().SetShadow();
 
         // Spawns above the screen at height 9, with x drawn from -2.3 up to but not including 2.4.
-        Vector3 _position = new Vector3(Random.Range(-2.3f, 2.4f), 9, 0);
-        toReturn.Prefab.transform.position = _position;
+        toReturn.Prefab.transform.position = new Vector3(Random.Range(-2.3f, 2.4f), 9, 0);
         
 
         toReturn.Prefab.GetComponent<MovingObject>().MoveObject();
@@ -97,8 +96,7 @@ public class ObjectContainer
         toReturn.Prefab.transform.eulerAngles = new Vector3(0, 0, Random.Range(0, 360));
         toReturn.Prefab.GetComponent<MovingObject>().SetShadow();
 
-        Vector3 _position = new Vector3(Random.Range(-2.3f, 2.4f), 9, 0);
-        toReturn.Prefab.transform.position = _position;
+        toReturn.Prefab.transform.position = new Vector3(Random.Range(-2.3f, 2.4f), 9, 0);
 
         toReturn.Prefab.GetComponent<MovingObject>().MoveObject();
     }
