@@ -39,7 +39,7 @@ public abstract class MovingObject : MonoBehaviour {
     public virtual void SetShadow() {
         // The shadow sits 0.1 units away in a fixed direction set by the object's z rotation minus
         // 45°. At z = 45 it lands straight below.
-        float angle = (transform.eulerAngles.z - 45) * Mathf.PI / 180; ;
+        float angle = (transform.eulerAngles.z - 45) * Mathf.PI / 180;
 
         Shadow.transform.localPosition = new Vector3(
                 Mathf.Sin(angle) * -0.1f,
