@@ -457,7 +457,7 @@ public class JobTests
                 GameData.Instance.TotalScoreEndless = 11;
             }))
             {
-                game.Run("wait 0.1");
+                game.Until(() => game.Printed().Contains("Finish Load Custom Ad"));
                 CustomAdController ad = UnityEngine.Object.FindObjectOfType<CustomAdController>();
                 Assert.True(ad.ImageAd.activeSelf);
                 Sprite sprite = ad.ImageAd.GetComponent<SpriteRenderer>().sprite;
